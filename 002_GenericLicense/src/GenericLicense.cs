@@ -87,19 +87,19 @@ namespace GenericLicense
           if (this.UID == LicenseHandler.GenerateUID(this.AppName))
           {
             validationMsg = "The license key is valid";
-            status = LicenseStatus.Ok;
+            status = LicenseStatus.VALID;
 
             // Check for expiry
             if (this.ExpiryDate.CompareTo(DateTime.Now) < 0)
             {
               validationMsg = "The license key has expired";
-              status = LicenseStatus.Expired;
+              status = LicenseStatus.EXPIRED;
              }
           }
           else
           {
             validationMsg = "The license is NOT for this copy!";
-            status = LicenseStatus.InvalidPC;
+            status = LicenseStatus.INVALID;
           }
 
           break;
@@ -107,13 +107,13 @@ namespace GenericLicense
         case LicenseType.Volume:
           // Volume license i.e. machine independent.
           validationMsg = "The volume license key is valid";
-          status = LicenseStatus.Ok;
+          status = LicenseStatus.VALID;
 
           // Check for expiry
           if (this.ExpiryDate.CompareTo(DateTime.Now) < 0)
           {
             validationMsg = "The license key has expired";
-            status = LicenseStatus.Expired;
+            status = LicenseStatus.EXPIRED;
           }
 
           break;
@@ -122,7 +122,7 @@ namespace GenericLicense
         // than as invalid for this PC.
         default:
           validationMsg = "The license is invalid";
-          status = LicenseStatus.InternalError;
+          status = LicenseStatus.UNDEFINED;
           break;
       }
 

@@ -19,6 +19,23 @@ namespace 욙
     {
         static byte[] publicKey;
 
+        [STAThread]
+        static void Main()
+        {
+            Application.EnableVisualStyles();
+            // Main blocks on the check, so its awaits must not wait for this thread through a
+            // WinForms synchronization context that the e-mail dialog would install.
+            WindowsFormsSynchronizationContext.AutoInstall = false;
+            bool licensed = CheckLicenseAsync().GetAwaiter().GetResult();
+            WindowsFormsSynchronizationContext.AutoInstall = true;
+            if (!licensed)
+            {
+                return;
+            }
+            ShowLicenseInfo();
+            Application.Run(new GetFileHash.MainForm());
+        }
+
         public static async Task<bool> CheckLicenseAsync()
         {
             // The licence is cleared first so that a failed check never leaves the result of an
@@ -61,7 +78,7 @@ namespace 욙
             {
                 // This value matches no case below, so the switch falls to the default branch and
                 // starts activation.
-                res = LicenseStatus.UnKnownError;
+                res = LicenseStatus.UNDEFINED;
                 if (string.IsNullOrWhiteSpace(emailAddress))
                 {
                     using var dialog = new QLicenseEmailForm();
@@ -96,17 +113,17 @@ namespace 욙
 
             switch (res)
             {
-                case LicenseStatus.Success:
+                case LicenseStatus.VALID:
                     return true;
-                case LicenseStatus.LicenseInvalid:
+                case LicenseStatus.INVALID:
                     {
                         // Activation runs on a pool thread, so the caller awaits it rather than
                         // blocking.
                         return await Task.Run(ActivateLicense);
                     }
-                case LicenseStatus.TrialExpired:
+                case LicenseStatus.EXPIRED:
                     {
-                        // The licence object is non-null on this branch, because TrialExpired can
+                        // The licence object is non-null on this branch, because EXPIRED can
                         // only come from the parse above.
                         var r = MessageBox.Show(string.Format(
                               StringPool.욊왕()
@@ -167,11 +184,11 @@ namespace 욙
             }
 
             // Whatever string came back is parsed even if activation returned false. The result is
-            // Success only when it verifies against the public key.
+            // VALID only when it verifies against the public key.
             if (!string.IsNullOrWhiteSpace(networkLicenseActivate.LicenseBASE64String))
             {
                 욊.욘 = (GenericLicense.GenericLicense)LicenseHandler.ParseLicenseFromBASE64String(typeof(GenericLicense.GenericLicense), 욊.AssemblyTitle, networkLicenseActivate.LicenseBASE64String, publicKey, out LicenseStatus res, out string resMsg);
-                return res == LicenseStatus.Success;
+                return res == LicenseStatus.VALID;
             }
             else
             {
