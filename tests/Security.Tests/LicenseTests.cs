@@ -37,7 +37,6 @@ namespace Security.Tests
         [Fact]
         public void ActivationIsRefusedByTheLicenceServer()
         {
-            using (new RegistryGuard(SettingsKey))
             using (var activation = new NetworkLicenseActivate(욊.AssemblyTitle, 욊.AssemblyVersion, 욊.왒))
             {
                 Assert.False(activation.ActivateLicense(Guid.NewGuid(), "user@example.com"));
@@ -91,6 +90,10 @@ namespace Security.Tests
                 Assert.Equal("CRACKED", Parse(tampered, "App"));
                 Assert.Equal("INVALID", Parse("not a licence", "App"));
                 Assert.Equal("INVALID", Parse(signed, "Other"));
+
+                LicenseHandler.ParseLicenseFromBASE64String(typeof(License), "App", Sign(new License("App", Guid.Empty), issuer), publicKey, out LicenseStatus status, out string message);
+                Assert.Equal(LicenseStatus.INVALID, status);
+                Assert.StartsWith("The license GUID must be defined!", message);
             }
         }
 
