@@ -15,11 +15,11 @@ namespace StubServer
 {
     class Program
     {
-        static void Main(string[] args)
+        static void Main()
         {
             JArray reports = JArray.Parse(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "reports.json")));
             HttpListener listener = new HttpListener();
-            listener.Prefixes.Add(args.Length > 0 ? args[0] : "http://localhost:8765/");
+            listener.Prefixes.Add("http://localhost:8765/");
             listener.Start();
             Console.WriteLine("Listening at " + listener.Prefixes.First());
             while (true)

@@ -72,7 +72,6 @@ namespace GetFileHash
             txtSha256.Text = ComputeHash(SHA256.Create());
             histogram.DrawHistogram(fileData, Settings.Default.HideZero);
             mruManager.AddRecentFile(fileName);
-            fileReport = null;
             picTraffic.Image = Res.traffic_off;
             btnCheck.Enabled = true;
             btnResults.Enabled = false;
