@@ -107,6 +107,20 @@ namespace Security.Tests
                     return bitmap.GetPixel((int)x, histogram.Height - histogram.Offset - 5);
                 }
             }
+            // Width of the red peak label below the x axis.
+            int PeakLabelWidth()
+            {
+                using (Bitmap bitmap = new Bitmap(histogram.Width, histogram.Height))
+                {
+                    histogram.DrawToBitmap(bitmap, new Rectangle(0, 0, bitmap.Width, bitmap.Height));
+                    int[] red = (from x in Enumerable.Range(0, bitmap.Width)
+                                 from y in Enumerable.Range(histogram.Height - histogram.Offset + 2, histogram.Offset - 3)
+                                 let c = bitmap.GetPixel(x, y)
+                                 where c.R - c.G > 100
+                                 select x).ToArray();
+                    return red.Length == 0 ? 0 : red.Max() - red.Min();
+                }
+            }
 
             hide.Checked = false;
             Assert.False(Settings.Default.HideZero);
@@ -116,6 +130,14 @@ namespace Security.Tests
             hide.Checked = true;
             Assert.True(Settings.Default.HideZero);
             Assert.Equal(Color.Red.ToArgb(), BarColour(199, 200).ToArgb());
+
+            // The peak label names the byte value, with zero bytes hidden or not.
+            form.OpenFile(WriteFile("peak.bin", Enumerable.Repeat((byte)10, 50).Concat(new byte[] { 0, 200 }).ToArray()));
+            hide.Checked = false;
+            int label = PeakLabelWidth();
+            Assert.NotEqual(0, label);
+            hide.Checked = true;
+            Assert.InRange(PeakLabelWidth(), label - 1, label + 1);
         }
 
         [Fact]

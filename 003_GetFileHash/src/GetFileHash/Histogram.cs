@@ -147,7 +147,7 @@ namespace GetFileHash {
 
                 // The chart is drawn into an off-screen bitmap and copied to the control in one
                 // DrawImage call at the end.
-                Bitmap buffer = new Bitmap(o.ClientSize.Width, o.ClientSize.Height);
+                using Bitmap buffer = new Bitmap(o.ClientSize.Width, o.ClientSize.Height);
                 graphics = Graphics.FromImage(buffer);
 
                 // X centre of bar 0; bar i is centred at middleOfBars + i * barWidth.
@@ -189,28 +189,30 @@ namespace GetFileHash {
                 for (int i = 0; i <= horizontalStepsCount; i++) {
                     // Every slot equal to the peak is drawn red, so ties are all highlighted.
                     if (counts[i] == maxCount) {
-                        Pen highlightLine = new Pen(new SolidBrush(Color.Red), barWidth);
+                        using Pen highlightLine = new Pen(Color.Red, barWidth);
                         graphics.DrawLine(highlightLine,
                             new PointF(middleOfBars + i * barWidth, this.Height - offset), // Bottom of x-axis
                             new PointF(middleOfBars + i * barWidth, this.Height - offset - counts[Convert.ToInt32(i)] * yScale)); // Crossing with histogram line
 
-                        SizeF axisText = graphics.MeasureString(i.ToString(), labelFont);
+                        // The label names the byte value, which is slot + 1 with zero bytes hidden.
+                        int byteValue = HideZeroBytes ? i + 1 : i;
+                        SizeF axisText = graphics.MeasureString(byteValue.ToString(), labelFont);
                         // Do the label text actually fit into the correct interval?
-                        if (LabelFits(xAxisToShow, i, axisText)) {
+                        if (LabelFits(xAxisToShow, byteValue, axisText)) {
                             float labelX = middleOfBars + i * barWidth - axisText.Width / 2;
                             float labelY = this.Height - labelFont.Height;
-                            graphics.DrawString(Convert.ToInt32(i).ToString(), labelFont, new SolidBrush(Color.Red), new PointF(labelX, labelY), StringFormat.GenericDefault);
+                            graphics.DrawString(byteValue.ToString(), labelFont, Brushes.Red, new PointF(labelX, labelY), StringFormat.GenericDefault);
                         }
                     }
                     else {
-                        Pen stdLine = new Pen(new SolidBrush(DisplayColor), barWidth);
+                        using Pen stdLine = new Pen(DisplayColor, barWidth);
                         graphics.DrawLine(stdLine,
                             new PointF(middleOfBars + i * barWidth, this.Height - offset),
                             new PointF(middleOfBars + i * barWidth, this.Height - offset - counts[Convert.ToInt32(i)] * yScale));
                     }
                 }
 
-                StringFormat localStringFormat = new StringFormat();
+                using StringFormat localStringFormat = new StringFormat();
                 localStringFormat.Alignment = StringAlignment.Center;
                 localStringFormat.LineAlignment = StringAlignment.Near;
 
@@ -224,10 +226,11 @@ namespace GetFileHash {
                     string value = i.ToString();
                     float labelX = middleOfBars + dataStep * barWidth - graphics.MeasureString(value, labelFont).Width / 2;
                     float labelY = this.Height - labelFont.Height;
-                    graphics.DrawString(value.ToString(), labelFont, new SolidBrush(DisplayColor), new PointF(labelX + barWidth, labelY), localStringFormat);
+                    using SolidBrush labelBrush = new SolidBrush(DisplayColor);
+                    graphics.DrawString(value.ToString(), labelFont, labelBrush, new PointF(labelX + barWidth, labelY), localStringFormat);
 
                     // Move the marker a bit to the left to visualize step on x-axis
-                    Pen centerStep = new Pen(new SolidBrush(Color.Black), barWidth / 4);
+                    using Pen centerStep = new Pen(Color.Black, barWidth / 4);
                     PointF centerStepMarkerStart = new PointF(middleOfBars + dataStep * barWidth, this.Height - offset);
                     // Tick length is 0.5 % of the height: 0.87 px at the minimum height of 174.
                     float axisMarginBottom = (float)this.Height / 100f * 0.5f;
@@ -250,7 +253,7 @@ namespace GetFileHash {
                 countStepValues.Add(maxCount / 8 * 1);
                 countStepValues.Add(0f);
 
-                StringFormat localStringFormat2 = new StringFormat();
+                using StringFormat localStringFormat2 = new StringFormat();
                 localStringFormat2.Alignment = StringAlignment.Near;
                 localStringFormat2.LineAlignment = StringAlignment.Center;
 
@@ -264,7 +267,7 @@ namespace GetFileHash {
 
                     // No grid line at the top and bottom; the frame lines cover those rows.
                     if (valueStep != 0 && valueStep != maxCount) {
-                        Pen countLine = new Pen(new SolidBrush(Color.Gray), barWidth / 4);
+                        using Pen countLine = new Pen(Color.Gray, barWidth / 4);
                         countLine.DashStyle = System.Drawing.Drawing2D.DashStyle.Dash;
                         graphics.DrawLine(countLine,
                             new PointF(offset + leftMargin, valueStep * yScale + offset),
@@ -273,10 +276,11 @@ namespace GetFileHash {
 
                     float labelX = leftMargin - graphics.MeasureString(value, labelFont).Width + offset / 2;
                     float labelY = valueStep * yScale + offset;
-                    graphics.DrawString(value.ToString(), labelFont, new SolidBrush(DisplayColor), new PointF(labelX, labelY), localStringFormat2);
+                    using SolidBrush labelBrush = new SolidBrush(DisplayColor);
+                    graphics.DrawString(value.ToString(), labelFont, labelBrush, new PointF(labelX, labelY), localStringFormat2);
 
                     // Visualize steps at y-axis with a short line at the left
-                    Pen stepMarker = new Pen(new SolidBrush(Color.Black), barWidth / 4);
+                    using Pen stepMarker = new Pen(Color.Black, barWidth / 4);
                     float stepMarkerMarginRight = barWidth;
                     PointF stepMarkerStart = new PointF(offset + leftMargin - stepMarkerMarginRight, valueStep * yScale + offset);
                     PointF stepMarkerEnd = new PointF(offset + leftMargin, valueStep * yScale + offset);
@@ -284,14 +288,14 @@ namespace GetFileHash {
                 }
 
                 // Draw Mean
-                Pen dotLine = new Pen(new SolidBrush(Color.Green), barWidth / 4);
+                using Pen dotLine = new Pen(Color.Green, barWidth / 4);
                 dotLine.DashStyle = System.Drawing.Drawing2D.DashStyle.DashDot;
                 // The mean is placed like the y labels: maxCount - mean counts below the top.
                 graphics.DrawLine(dotLine,
                     new PointF(offset + leftMargin, (maxCount - mean) * yScale + offset),
                     new PointF(offset + lastIndex * barWidth + barWidth + leftMargin, (maxCount - mean) * yScale + offset));
 
-                Pen drawPen = new Pen(new SolidBrush(Color.Black), barWidth / 4);
+                using Pen drawPen = new Pen(Color.Black, barWidth / 4);
 
                 // Axis coordinates
                 PointF yAxisTopLeft = new PointF(offset + leftMargin, offset);
@@ -313,15 +317,17 @@ namespace GetFileHash {
                 graphics.DrawLine(drawPen, yAxisTopLeft, xAxisTopRigth);
 
                 e.Graphics.DrawImage(buffer, 0, 0);
+                graphics.Dispose();
             }
         }
 
         /// <summary>
-        /// True when no value in steps lies strictly between label - width/2 and label + width/2.
+        /// True when no value in steps lies strictly between label - width/2 and label + width/2,
+        /// with the label's pixel width counted in bars.
         /// </summary>
         private bool LabelFits(ArrayList steps, float label, SizeF labelSize) {
             bool ret = true;
-            float width = labelSize.Width;
+            float width = labelSize.Width / barWidth;
 
             float left = label - width / 2;
             float right = label + width / 2;
@@ -364,6 +370,10 @@ namespace GetFileHash {
         protected override void Dispose(bool disposing) {
             if (disposing && (components != null)) {
                 components.Dispose();
+            }
+            if (disposing) {
+                labelFont.Dispose();
+                saveFileDialog.Dispose();
             }
             base.Dispose(disposing);
         }

@@ -85,6 +85,7 @@ namespace GetFileHash {
                     parentMenuItem.DropDownItems.Add(fileName).Click += new EventHandler(onRecentFileClick.Invoke);
                 }
             }
+            key.Close();
             if (parentMenuItem.DropDownItems.Count == 0) {
                 parentMenuItem.Enabled = false;
             } else {
@@ -145,6 +146,7 @@ namespace GetFileHash {
                         break;
                     }
                 }
+                key.Close();
             } catch (Exception ex) {
                 Console.Error.WriteLine(ex.ToString());
             }

@@ -27,10 +27,11 @@ namespace GetFileHash
             {
                 // OpenSubKey returns null when the key is absent. The resulting exception is
                 // caught below and its message is shown.
-                RegistryKey key = Registry.CurrentUser.OpenSubKey(StringPool.왮(), true);
+                using RegistryKey key = Registry.CurrentUser.OpenSubKey(StringPool.왮(), true);
                 // Creating the subkey first ensures the following OpenSubKey call finds it.
-                key.CreateSubKey(StringPool.옽());
-                object xyz = key.OpenSubKey(StringPool.옽(), true).GetValue(StringPool.옰());
+                key.CreateSubKey(StringPool.옽()).Close();
+                using RegistryKey apiKey = key.OpenSubKey(StringPool.옽(), true);
+                object xyz = apiKey.GetValue(StringPool.옰());
 
                 // When no key has been stored yet, the text box stays empty and currentKey stays
                 // empty.
