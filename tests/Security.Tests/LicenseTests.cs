@@ -26,18 +26,18 @@ namespace Security.Tests
             using (new RegistryGuard(SettingsKey))
             {
                 Registry.CurrentUser.DeleteSubKeyTree(SettingsKey, false);
-                RegistrySettings.WriteRegistry(욊.AssemblyTitle, StringPool.욊왉(), "user@example.com");
+                RegistrySettings.WriteRegistry(Globals.AssemblyTitle, StringPool.욊왉(), "user@example.com");
 
-                Assert.False(await 욬.CheckLicenseAsync());
-                Assert.True(string.IsNullOrEmpty(RegistrySettings.ReadRegistry(욊.AssemblyTitle, StringPool.욊옸())));
-                Assert.Null(욊.욘);
+                Assert.False(await Program.CheckLicenseAsync());
+                Assert.True(string.IsNullOrEmpty(RegistrySettings.ReadRegistry(Globals.AssemblyTitle, StringPool.욊옸())));
+                Assert.Null(Globals.License);
             }
         }
 
         [Fact]
         public void ActivationIsRefusedByTheLicenceServer()
         {
-            using (var activation = new NetworkLicenseActivate(욊.AssemblyTitle, 욊.AssemblyVersion, 욊.왒))
+            using (var activation = new NetworkLicenseActivate(Globals.AssemblyTitle, Globals.AssemblyVersion, Globals.ActivationURL))
             {
                 Assert.False(activation.ActivateLicense(Guid.NewGuid(), "user@example.com"));
                 Assert.False(string.IsNullOrEmpty(activation.ValidationMessage));
@@ -45,7 +45,7 @@ namespace Security.Tests
                 Assert.Throws<ArgumentNullException>(() => activation.ActivateLicense(Guid.NewGuid(), " "));
                 Assert.Throws<ArgumentNullException>(() => activation.ActivateLicense(Guid.Empty, "user@example.com"));
 
-                Assert.False(activation.ValidateLicense(욊.AssemblyTitle));
+                Assert.False(activation.ValidateLicense(Globals.AssemblyTitle));
                 Assert.Equal("No valid license has been found.", activation.ValidationMessage);
             }
         }
@@ -121,16 +121,16 @@ namespace Security.Tests
             DateTime expiry = new DateTime(2030, 1, 2);
             TextWriter console = Console.Out;
             StringWriter output = new StringWriter();
-            욊.욘 = new License("App", clientID) { Type = LicenseType.Single, ExpiryDate = expiry };
+            Globals.License = new License("App", clientID) { Type = LicenseType.Single, ExpiryDate = expiry };
             try
             {
                 Console.SetOut(output);
-                욬.ShowLicenseInfo();
+                Program.ShowLicenseInfo();
             }
             finally
             {
                 Console.SetOut(console);
-                욊.욘 = null;
+                Globals.License = null;
             }
 
             Assert.Contains("Client ID" + StringPool.왴() + clientID + StringPool.욊욝(), output.ToString());

@@ -46,7 +46,7 @@ namespace GetFileHash
         public MainForm()
         {
             InitializeComponent();
-            mruManager = new MRUManager(recentFilesToolStripMenuItem, 욊.AssemblyTitle, OnRecentFileClick);
+            mruManager = new MRUManager(recentFilesToolStripMenuItem, Globals.AssemblyTitle, OnRecentFileClick);
             chkHideZero.Checked = Settings.Default.HideZero;
             picTraffic.Image = Res.traffic_off;
         }

@@ -15,7 +15,7 @@ using Strings;
 
 namespace 욙
 {
-    class 욬
+    class Program
     {
         static byte[] publicKey;
 
@@ -40,7 +40,7 @@ namespace 욙
         {
             // The licence is cleared first so that a failed check never leaves the result of an
             // earlier check in place.
-            욊.욘 = null;
+            Globals.License = null;
             // The embedded public key is read on every call. It is later used to verify the
             // licence string, both here and in ActivateLicense.
             Assembly thisExe = Assembly.GetExecutingAssembly();
@@ -52,23 +52,23 @@ namespace 욙
 
             // A missing registry value gives an empty licence key, which sends the flow to the
             // email prompt and then to activation.
-            string licKey = RegistrySettings.ReadRegistry(욊.AssemblyTitle, StringPool.욊옸());
+            string licKey = RegistrySettings.ReadRegistry(Globals.AssemblyTitle, StringPool.욊옸());
             DateTime trialNotAfter;
             // The trial start is stored as a Windows file time. For example, the value written on
             // first run is later read back and compared against the seven-day window.
             try
             {
-                trialNotAfter = DateTime.FromFileTime(long.Parse(RegistrySettings.ReadRegistry(욊.AssemblyTitle, StringPool.욖())));
+                trialNotAfter = DateTime.FromFileTime(long.Parse(RegistrySettings.ReadRegistry(Globals.AssemblyTitle, StringPool.욖())));
             }
             catch
             {
                 // If the value is missing or cannot be parsed, the current time is written. The
                 // seven days then count from this run.
                 trialNotAfter = DateTime.Now;
-                RegistrySettings.WriteRegistry(욊.AssemblyTitle, StringPool.욖(), trialNotAfter.ToFileTime().ToString());
+                RegistrySettings.WriteRegistry(Globals.AssemblyTitle, StringPool.욖(), trialNotAfter.ToFileTime().ToString());
             }
 
-            string emailAddress = RegistrySettings.ReadRegistry(욊.AssemblyTitle, StringPool.욊왉());
+            string emailAddress = RegistrySettings.ReadRegistry(Globals.AssemblyTitle, StringPool.욊왉());
 
             LicenseStatus res;
             // The licence is parsed only when a key exists and fewer than seven days have passed
@@ -94,7 +94,7 @@ namespace 욙
                         }
                         else
                         {
-                            RegistrySettings.WriteRegistry(욊.AssemblyTitle, StringPool.욊왉(), dialog.qLicenseEmailControl.emailAddressBox.Text);
+                            RegistrySettings.WriteRegistry(Globals.AssemblyTitle, StringPool.욊왉(), dialog.qLicenseEmailControl.emailAddressBox.Text);
                         }
                     }
                     else
@@ -108,7 +108,7 @@ namespace 욙
             {
                 // This assignment sets both the licence object and the status that the switch
                 // below acts on.
-                욊.욘 = (GenericLicense.GenericLicense)LicenseHandler.ParseLicenseFromBASE64String(typeof(GenericLicense.GenericLicense), 욊.AssemblyTitle, licKey, publicKey, out res, out string r);
+                Globals.License = (GenericLicense.GenericLicense)LicenseHandler.ParseLicenseFromBASE64String(typeof(GenericLicense.GenericLicense), Globals.AssemblyTitle, licKey, publicKey, out res, out string r);
             }
 
             switch (res)
@@ -129,7 +129,7 @@ namespace 욙
                               StringPool.욊왕()
                             + Environment.NewLine
                             + StringPool.욊왎()
-                            , 욊.욘.ExpiryDate)
+                            , Globals.License.ExpiryDate)
                             , StringPool.욊옹()
                             , MessageBoxButtons.YesNo
                             , MessageBoxIcon.Question);
@@ -151,7 +151,7 @@ namespace 욙
         private static bool ActivateLicense()
         {
             // Activation needs an address. If none is stored, the user is asked again.
-            string emailAddress = RegistrySettings.ReadRegistry(욊.AssemblyTitle, StringPool.욊왉());
+            string emailAddress = RegistrySettings.ReadRegistry(Globals.AssemblyTitle, StringPool.욊왉());
             if (string.IsNullOrEmpty(emailAddress))
             {
                 using var dialog = new QLicenseEmailForm();
@@ -164,12 +164,12 @@ namespace 욙
                         MessageBox.Show(StringPool.욊왼(), StringPool.욊왫(), MessageBoxButtons.OK, MessageBoxIcon.Question);
                         return false;
                     }
-                    RegistrySettings.WriteRegistry(욊.AssemblyTitle, StringPool.욊왉(), dialog.qLicenseEmailControl.emailAddressBox.Text);
+                    RegistrySettings.WriteRegistry(Globals.AssemblyTitle, StringPool.욊왉(), dialog.qLicenseEmailControl.emailAddressBox.Text);
                     emailAddress = dialog.qLicenseEmailControl.emailAddressBox.Text;
                 }
             }
-            using NetworkLicenseActivate networkLicenseActivate = new NetworkLicenseActivate(욊.AssemblyTitle, 욊.AssemblyVersion, 욊.왒);
-            networkLicenseActivate.AppName = 욊.AssemblyTitle;
+            using NetworkLicenseActivate networkLicenseActivate = new NetworkLicenseActivate(Globals.AssemblyTitle, Globals.AssemblyVersion, Globals.ActivationURL);
+            networkLicenseActivate.AppName = Globals.AssemblyTitle;
             // A machine GUID is created once and kept in the registry, so later activations send
             // the same identifier.
             if (!Guid.TryParse(RegistrySettings.ReadRegistry(StringPool.욊왣()), out Guid registryGUID))
@@ -180,14 +180,14 @@ namespace 욙
             // The licence string is stored only when activation reports success.
             if (networkLicenseActivate.ActivateLicense(registryGUID, emailAddress))
             {
-                RegistrySettings.WriteRegistry(욊.AssemblyTitle, StringPool.욊옸(), networkLicenseActivate.LicenseBASE64String);
+                RegistrySettings.WriteRegistry(Globals.AssemblyTitle, StringPool.욊옸(), networkLicenseActivate.LicenseBASE64String);
             }
 
             // Whatever string came back is parsed even if activation returned false. The result is
             // VALID only when it verifies against the public key.
             if (!string.IsNullOrWhiteSpace(networkLicenseActivate.LicenseBASE64String))
             {
-                욊.욘 = (GenericLicense.GenericLicense)LicenseHandler.ParseLicenseFromBASE64String(typeof(GenericLicense.GenericLicense), 욊.AssemblyTitle, networkLicenseActivate.LicenseBASE64String, publicKey, out LicenseStatus res, out string resMsg);
+                Globals.License = (GenericLicense.GenericLicense)LicenseHandler.ParseLicenseFromBASE64String(typeof(GenericLicense.GenericLicense), Globals.AssemblyTitle, networkLicenseActivate.LicenseBASE64String, publicKey, out LicenseStatus res, out string resMsg);
                 return res == LicenseStatus.VALID;
             }
             else
@@ -202,14 +202,14 @@ namespace 욙
         /// </summary>
         public static void ShowLicenseInfo()
         {
-            if (욊.욘 is null)
+            if (Globals.License is null)
             {
                 return;
             }
             try
             {
                 StringBuilder sb = new StringBuilder(1024);
-                var properties = 욊.욘.GetType().GetProperties();
+                var properties = Globals.License.GetType().GetProperties();
                 object val = null;
                 string strVal = string.Empty;
                 foreach (var property in properties)
@@ -221,7 +221,7 @@ namespace 욙
                         var attr = (ShowInLicenseInfoAttribute)Attribute.GetCustomAttribute(property, typeof(ShowInLicenseInfoAttribute));
                         if (attr != null && attr.ShowInLicenseInfo)
                         {
-                            val = property.GetValue(욊.욘, null);
+                            val = property.GetValue(Globals.License, null);
                             sb.Append(attr.DisplayAs);
                             sb.Append(StringPool.왴());
                             // A null value leaves only the label and the separator for that entry.
