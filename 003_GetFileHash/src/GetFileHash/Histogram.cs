@@ -143,11 +143,9 @@ namespace GetFileHash {
 
         private void Histogram_Paint(object sender, PaintEventArgs e) {
             if (counts != null) {
-                Histogram o = (Histogram)sender;
-
                 // The chart is drawn into an off-screen bitmap and copied to the control in one
                 // DrawImage call at the end.
-                using Bitmap buffer = new Bitmap(o.ClientSize.Width, o.ClientSize.Height);
+                using Bitmap buffer = new Bitmap(ClientSize.Width, ClientSize.Height);
                 graphics = Graphics.FromImage(buffer);
 
                 // X centre of bar 0; bar i is centred at middleOfBars + i * barWidth.
@@ -192,7 +190,7 @@ namespace GetFileHash {
                         using Pen highlightLine = new Pen(Color.Red, barWidth);
                         graphics.DrawLine(highlightLine,
                             new PointF(middleOfBars + i * barWidth, this.Height - offset), // Bottom of x-axis
-                            new PointF(middleOfBars + i * barWidth, this.Height - offset - counts[Convert.ToInt32(i)] * yScale)); // Crossing with histogram line
+                            new PointF(middleOfBars + i * barWidth, this.Height - offset - counts[i] * yScale)); // Crossing with histogram line
 
                         // The label names the byte value, which is slot + 1 with zero bytes hidden.
                         int byteValue = HideZeroBytes ? i + 1 : i;
@@ -208,7 +206,7 @@ namespace GetFileHash {
                         using Pen stdLine = new Pen(DisplayColor, barWidth);
                         graphics.DrawLine(stdLine,
                             new PointF(middleOfBars + i * barWidth, this.Height - offset),
-                            new PointF(middleOfBars + i * barWidth, this.Height - offset - counts[Convert.ToInt32(i)] * yScale));
+                            new PointF(middleOfBars + i * barWidth, this.Height - offset - counts[i] * yScale));
                     }
                 }
 
@@ -227,7 +225,7 @@ namespace GetFileHash {
                     float labelX = middleOfBars + dataStep * barWidth - graphics.MeasureString(value, labelFont).Width / 2;
                     float labelY = this.Height - labelFont.Height;
                     using SolidBrush labelBrush = new SolidBrush(DisplayColor);
-                    graphics.DrawString(value.ToString(), labelFont, labelBrush, new PointF(labelX + barWidth, labelY), localStringFormat);
+                    graphics.DrawString(value, labelFont, labelBrush, new PointF(labelX + barWidth, labelY), localStringFormat);
 
                     // Move the marker a bit to the left to visualize step on x-axis
                     using Pen centerStep = new Pen(Color.Black, barWidth / 4);
@@ -262,7 +260,7 @@ namespace GetFileHash {
                     float valueStep = (float)countStepValues[i];
                     // Example: with maxCount 80, entry 70 is drawn 70 * yScale below the top and
                     // labelled 10.
-                    double number = (Math.Round((float)countStepValues[i], 0) - maxCount) * -1;
+                    double number = (Math.Round(valueStep, 0) - maxCount) * -1;
                     string value = number.ToString(Strings.StringPool.욪());
 
                     // No grid line at the top and bottom; the frame lines cover those rows.
@@ -277,7 +275,7 @@ namespace GetFileHash {
                     float labelX = leftMargin - graphics.MeasureString(value, labelFont).Width + offset / 2;
                     float labelY = valueStep * yScale + offset;
                     using SolidBrush labelBrush = new SolidBrush(DisplayColor);
-                    graphics.DrawString(value.ToString(), labelFont, labelBrush, new PointF(labelX, labelY), localStringFormat2);
+                    graphics.DrawString(value, labelFont, labelBrush, new PointF(labelX, labelY), localStringFormat2);
 
                     // Visualize steps at y-axis with a short line at the left
                     using Pen stepMarker = new Pen(Color.Black, barWidth / 4);
@@ -303,7 +301,7 @@ namespace GetFileHash {
                 PointF yAxisBottomLeft = new PointF(offset + leftMargin, offset + maxCount * yScale);
                 // The right edge reaches one bar beyond the last slot: offset + LeftMargin +
                 // (lastIndex + 1) * barWidth.
-                PointF xAxisTopRigth = new PointF(offset + lastIndex * barWidth + barWidth + leftMargin, offset);
+                PointF xAxisTopRight = new PointF(offset + lastIndex * barWidth + barWidth + leftMargin, offset);
                 PointF xAxisBottomRight = new PointF(offset + lastIndex * barWidth + barWidth + leftMargin, offset + maxCount * yScale);
 
                 // Draw y axis
@@ -313,8 +311,8 @@ namespace GetFileHash {
                 graphics.DrawLine(drawPen, yAxisBottomLeft, xAxisBottomRight);
 
                 // Draw lines to complete rectangle
-                graphics.DrawLine(drawPen, xAxisTopRigth, xAxisBottomRight);
-                graphics.DrawLine(drawPen, yAxisTopLeft, xAxisTopRigth);
+                graphics.DrawLine(drawPen, xAxisTopRight, xAxisBottomRight);
+                graphics.DrawLine(drawPen, yAxisTopLeft, xAxisTopRight);
 
                 e.Graphics.DrawImage(buffer, 0, 0);
                 graphics.Dispose();

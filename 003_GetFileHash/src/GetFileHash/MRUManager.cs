@@ -55,8 +55,8 @@ namespace GetFileHash {
                 key.Close();
                 parentMenuItem.DropDownItems.Clear();
                 parentMenuItem.Enabled = false;
-            } catch (Exception z) {
-                Console.Error.WriteLine(z.ToString());
+            } catch (Exception ex) {
+                Console.Error.WriteLine(ex.ToString());
             }
             // Runs after success, a missing key or a logged failure alike.
             onClearRecentFilesClick?.Invoke(sender, e);

@@ -31,13 +31,13 @@ namespace GetFileHash
                 // Creating the subkey first ensures the following OpenSubKey call finds it.
                 key.CreateSubKey(StringPool.옽()).Close();
                 using RegistryKey apiKey = key.OpenSubKey(StringPool.옽(), true);
-                object xyz = apiKey.GetValue(StringPool.옰());
+                object storedKey = apiKey.GetValue(StringPool.옰());
 
                 // When no key has been stored yet, the text box stays empty and currentKey stays
                 // empty.
-                if (xyz != null)
+                if (storedKey != null)
                 {
-                    currentKey = xyz.ToString();
+                    currentKey = storedKey.ToString();
                     apiBox.Text = currentKey;
                 }
 
