@@ -2,7 +2,7 @@
 // - the VirusTotal file report (GET /vtapi/v2/file/report?apikey=…&resource=…), answered from
 //   the reports in reports.json;
 // - the licence server (POST /api/license/activate/<client id>), which refuses every activation.
-// It listens at the address the settings in 003_GetFileHash/App.config name.
+// It listens at the address the settings in GetFileHash/App.config name.
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
